@@ -23,20 +23,22 @@ namespace GALLANIX.Core.Languages
         {
             string formatted = message;
             int pMatches = Regex.Matches(message, "%v").Count;
+            int searchFrom = 0;
             for (int i = 0; i < pMatches; ++i)
             {
-                formatted = ReplaceFirst(formatted, "%v", args[i]);
+                formatted = ReplaceFirst(formatted, "%v", args[i], ref searchFrom);
             }
             return formatted;
         }
 
-        private static string ReplaceFirst(string text, string search, string replace)
+        private static string ReplaceFirst(string text, string search, string replace, ref int searchFrom)
         {
-            int pos = text.IndexOf(search);
+            int pos = text.IndexOf(search, searchFrom);
             if (pos < 0)
             {
                 return text;
             }
+            searchFrom = pos + replace.Length;
             return text.Substring(0, pos) + replace + text.Substring(pos + search.Length);
         }
 
