@@ -1,4 +1,5 @@
 using GALLANIX.Networking.Packets.Management;
+using GALLANIX.Networking.Server;
 using GALLANIX.Teacher.Networking;
 using GALLANIX.Teacher.Processing;
 using GALLANIX.Core.Languages;

@@ -6,6 +6,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using GALLANIX.Networking;
+using GALLANIX.Networking.Packets;
+using GALLANIX.Networking.Server;
 
 namespace GALLANIX.Teacher.UI
 {
@@ -127,6 +129,7 @@ namespace GALLANIX.Teacher.UI
 			// Messages is mutated in place and the list is refreshed by hand, so the binding does
 			// not rely on collection change notifications.
 			chatConnection.Messages.Add(new Message(msg, "Teacher"));
+			ConnectionManager.Socket.Send(chatConnection.Socket, new MessagePacket(Networking.Client.ClientIP.ToString(), msg), null);
 
 			UpdateMessages();
 		}

@@ -1,5 +1,6 @@
 using GALLANIX.Core.Languages;
 using GALLANIX.Networking.Packets;
+using GALLANIX.Networking.Server;
 using GALLANIX.Teacher.UI.Windows.ControlPanel.Views;
 using System.Collections.Generic;
 using System.Linq;
