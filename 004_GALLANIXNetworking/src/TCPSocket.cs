@@ -52,8 +52,9 @@ namespace GALLANIX.Networking
                 byte[] buffer = new byte[bufferSize];
                 try
                 {
+                    var stream = client.GetStream();
                     int bytesRead;
-                    while ((bytesRead = client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                    while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
                         onReceive(buffer, bytesRead);
                 }
                 catch (IOException) { }
