@@ -107,7 +107,7 @@ namespace GALLANIX.FileTransfer
                 SendData(new byte[] { 1 });
 
             }
-            else if (FileLength == 0)
+            else if (FileLength == 0 && bytesRead > 1)
             {
                 FileLength = BitConverter.ToInt32(data, 0);
 
@@ -133,7 +133,7 @@ namespace GALLANIX.FileTransfer
 
                     FinishTransfer();
 
-                    OnTransferFinished.Invoke();
+                    OnTransferFinished?.Invoke();
 
                     return;
                 }

@@ -48,6 +48,16 @@ namespace GALLANIX.FileTransfer
         /// </summary>
         public Action<int> OnTransferUpdate { get; set; }
 
+        /// <summary>
+        /// Runs when the file could not be read or a client stopped answering, so no file was delivered.
+        /// </summary>
+        public Action<string> OnTransferFailed { get; set; }
+
+        /// <summary>
+        /// How long to wait for a client to confirm each piece, in milliseconds, before the transfer fails.
+        /// </summary>
+        public int ConfirmationTimeout { get; set; } = 10000;
+
         int CurrentClientIndex = 0;
         MultiTCPSocket Socket = null;
         string FileName = "";
@@ -130,10 +140,10 @@ namespace GALLANIX.FileTransfer
 
             Task.Run(() =>
             {
-                SendString(FileName);
-
                 try
                 {
+                SendString(FileName);
+
                 using (var fs = System.IO.File.OpenRead(FilePath))
                 {
                     int readPos = 0;
@@ -161,15 +171,13 @@ namespace GALLANIX.FileTransfer
                 }
                 catch (Exception e)
                 {
-                    if (e is IOException)
-                    {
-                        SendToAll(new byte[] { 100 }, false, false);
+                    // A client that has gone can't be told.
+                    try { SendToAll(new byte[] { 100 }, false, false); } catch (Exception) { }
 
-                        Thread.Sleep(200);
-                        Socket.DisconnectAll();
-                        OnTransferFinished.Invoke();
-                        return;
-                    }
+                    Thread.Sleep(200);
+                    Socket.DisconnectAll();
+                    OnTransferFailed?.Invoke(e.Message);
+                    return;
                 }
                 SendToAll(new byte[1], false, false);
 
@@ -194,8 +202,8 @@ namespace GALLANIX.FileTransfer
 
                 Socket.Send(client, binaryData);
 
-                if (ConfirmationRequired)
-                    WaitForConfirmation.WaitOne();
+                if (ConfirmationRequired && !WaitForConfirmation.WaitOne(ConfirmationTimeout))
+                    throw new TimeoutException("A computer stopped answering during the file transfer.");
 
                 CurrentClientIndex++;
             }

@@ -69,24 +69,60 @@ namespace GALLANIX.Tests
         }
 
         [Fact]
+        public async Task AnEmptyFileArrivesEmpty()
+        {
+            string source = Path.Combine(TempDir(), "empty.txt");
+            File.WriteAllBytes(source, new byte[0]);
+            int port = FreePort();
+            new FileTransferHost { ListenerAddress = IPAddress.Loopback, ListenerPort = port }.Start(source, new List<string> { "pc-1" }, () => { });
+
+            var (client, done) = ConnectClients(port, "pc-1")[0];
+            Assert.Null(await done.WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.Empty(File.ReadAllBytes(Path.Combine(client.SavePath, "empty.txt")));
+        }
+
+        [Fact]
+        public async Task AClientThatStopsAnsweringFailsTheTransfer()
+        {
+            string source = Path.Combine(TempDir(), "lesson.txt");
+            File.WriteAllText(source, "never confirmed");
+            int port = FreePort();
+            var hostResult = new TaskCompletionSource<string>();
+            var host = new FileTransferHost { ListenerAddress = IPAddress.Loopback, ListenerPort = port, ConfirmationTimeout = 500, OnTransferFailed = reason => hostResult.TrySetResult(reason) };
+            host.Start(source, new List<string> { "pc-1" }, () => hostResult.TrySetResult(null));
+
+            using var silent = new TcpClient();
+            silent.Connect(IPAddress.Loopback, port);
+            silent.GetStream().Write(new byte[] { 0, (byte)'p', (byte)'c', (byte)'-', (byte)'1' });
+
+            Assert.NotNull(await hostResult.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+        }
+
+        [Fact]
         public void StartWithAMissingFileThrows()
         {
             var host = new FileTransferHost { ListenerAddress = IPAddress.Loopback, ListenerPort = FreePort() };
             Assert.Throws<ArgumentException>(() => host.Start(Path.Combine(TempDir(), "none.txt"), new List<string>(), () => { }));
         }
 
-        [Fact]
-        public async Task AFileThatVanishesAfterStartFailsTheClients()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task AFileThatCannotBeReadAfterStartFailsTheClientsAndTheHost(bool replacedByFolder)
         {
             string source = Path.Combine(TempDir(), "gone.txt");
             File.WriteAllText(source, "soon deleted");
             int port = FreePort();
-            var host = new FileTransferHost { ListenerAddress = IPAddress.Loopback, ListenerPort = port };
-            host.Start(source, new List<string> { "pc-1", "pc-2" }, () => { });
+            var hostResult = new TaskCompletionSource<string>();
+            var host = new FileTransferHost { ListenerAddress = IPAddress.Loopback, ListenerPort = port, OnTransferFailed = reason => hostResult.TrySetResult(reason) };
+            host.Start(source, new List<string> { "pc-1", "pc-2" }, () => hostResult.TrySetResult(null));
             File.Delete(source);
+            if (replacedByFolder)
+                Directory.CreateDirectory(source);
 
             foreach (var (_, done) in ConnectClients(port, "pc-1", "pc-2"))
                 Assert.Contains("being used", await done.WaitAsync(TimeSpan.FromSeconds(20)));
+            Assert.NotNull(await hostResult.Task.WaitAsync(TimeSpan.FromSeconds(20)));
         }
     }
 }

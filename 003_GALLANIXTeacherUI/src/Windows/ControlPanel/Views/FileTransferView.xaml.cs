@@ -39,7 +39,11 @@ namespace GALLANIX.Teacher.UI.Windows.ControlPanel.Views
 
 			TransferProgress.Value = 0;
 			TransferStatus.Text = "";
-			var host = new FileTransferHost { OnTransferUpdate = progress => Dispatcher.Invoke(() => TransferProgress.Value = progress) };
+			var host = new FileTransferHost
+			{
+				OnTransferUpdate = progress => Dispatcher.Invoke(() => TransferProgress.Value = progress),
+				OnTransferFailed = reason => Dispatcher.Invoke(() => TransferStatus.Text = "Transfer failed: " + reason)
+			};
 			host.Start(FilePath, connections.Select(conn => conn.Address).ToList(), () => Dispatcher.Invoke(() => TransferStatus.Text = "Transfer finished."));
 			ConnectionManager.Socket.SendToAll(new CommandPacket(Networking.Client.ClientIP.ToString(), CommandType.ReceiveFile));
 		}
