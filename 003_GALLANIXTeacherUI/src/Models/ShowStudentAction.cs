@@ -2,6 +2,7 @@ using GALLANIX.Core.Languages;
 using GALLANIX.Networking.Packets;
 using GALLANIX.Networking.Server;
 using GALLANIX.Teacher.UI.Windows.ControlPanel.Views;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -36,8 +37,11 @@ namespace GALLANIX.Teacher.UI.Models
 					{
 						view.ScreenControl.Client.Start(ip, 1904);
 					}
-					catch
+					catch (Exception e)
 					{
+						// The student can't be reached: say so, and let it be pinged again.
+						view.StudentName.Text += " - " + e.Message;
+						user.IsPingingBlocked = false;
 					}
 				}
 			}
